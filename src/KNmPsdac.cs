@@ -54,12 +54,14 @@ namespace KNmPsdacBD
 
         /// <summary>
         /// Stores the endpoint values so InicializaServer can rebuild the channel later. Calling it
-        /// again replaces the channel reference without closing the previous one.
+        /// again aborts the previous channel, which may be faulted, before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
