@@ -25,8 +25,8 @@ namespace KNmPsdacBD
         private string g_Txterror;
 
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KNmPsdac()
         {
@@ -41,7 +41,7 @@ namespace KNmPsdacBD
         {
             // A new channel is needed because the service requires a session, and a session lost
             // after a communication failure cannot be reused.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin also stores g_data_in again, so the replayed login keeps the same input
             // for later retries.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -53,13 +53,14 @@ namespace KNmPsdacBD
         }
 
         /// <summary>
-        /// Stores the endpoint values so InicializaServer can rebuild the channel later. Calling it
-        /// again aborts the previous channel, which may be faulted, before replacing it.
+        /// Stores the host (valueA) and port (valueB) so InicializaServer can rebuild the channel
+        /// later. Calling it again aborts the previous channel, which may be faulted, before
+        /// replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
