@@ -499,8 +499,7 @@ namespace KNmPsdacBD
             try
             {
                 object[] pDataIn = (object[])pDataIN;
-                int valor = com.GenerarRMT(pDataIn);
-                return valor;
+                return com.GenerarRMT(pDataIn);
 
             }
             catch (FaultException err)
